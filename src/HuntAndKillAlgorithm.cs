@@ -223,7 +223,7 @@ public class HuntAndKillAlgorithm : MazeAlgorithms
             int direction = Random.Range(1, 5);
 
             //Direction "up"
-            if (direction == 1 && row < rows - 2 && mazeCells[row + 1, column].visited)
+            if (direction == 1 && row < rows - 1 && mazeCells[row + 1, column].visited)
             {
                 DestroyWallIfItExists(mazeCells[row, column].northWall);
                 DestroyWallIfItExists(mazeCells[row + 1, column].southWall);
@@ -244,7 +244,7 @@ public class HuntAndKillAlgorithm : MazeAlgorithms
                 wallDestroyed = true;
             }
             //Direction "right"
-            else if (direction == 4 && column < columns - 2 && mazeCells[row, column + 1].visited)
+            else if (direction == 4 && column < columns - 1 && mazeCells[row, column + 1].visited)
             {
                 DestroyWallIfItExists(mazeCells[row, column].westWall);
                 DestroyWallIfItExists(mazeCells[row, column + 1].eastWall);

@@ -93,12 +93,12 @@ public class MazeAlgorithms : MonoBehaviour
         }
 
         //Check for visited cell adjacent from south
-        if (cell.row < rows - 2 && mazeCells[cell.row + 1, cell.column].visited == true)
+        if (cell.row < rows - 1 && mazeCells[cell.row + 1, cell.column].visited == true)
         {
             visitedNeighbourCounter++;
         }
         //Check for visited cell adjacent from east
-        if (cell.column < columns - 2 && mazeCells[cell.row, cell.column + 1].visited == true)
+        if (cell.column < columns - 1 && mazeCells[cell.row, cell.column + 1].visited == true)
         {
             visitedNeighbourCounter++;
         }

@@ -88,7 +88,7 @@ public class RandomizedPrimsAlgorithm : MazeAlgorithms
         while (visitedCells.Count != 0)
         {
             //Iterates randomly through visitedCells list
-            currentCell = visitedCells[Random.Range(0, visitedCells.Count - 1)];
+            currentCell = visitedCells[Random.Range(0, visitedCells.Count)];
 
             //If there is unvisited neighbour
             if (CellHasUnvistedNeighbour(currentCell))
