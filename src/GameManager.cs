@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour
 
     void Begin()
     {
-        mazeInstance = Instantiate(maze) as MazeLoader;
+        mazeInstance = Instantiate(maze);
         mazeInstance.GenerateMaze();
 
         // GenerateMaze returns once the grid exists and the algorithm's coroutine has started, so

@@ -92,7 +92,7 @@ public class MazeLoader : MonoBehaviour
                 mazeCells[row, col].column = col;
 
                 //Instantiate floor object for this maze cell
-                mazeCells[row, col].floor = Instantiate(floorPrefab, new Vector3(row * size, -(size / 2), col * size), Quaternion.identity) as GameObject;
+                mazeCells[row, col].floor = Instantiate(floorPrefab, new Vector3(row * size, -(size / 2), col * size), Quaternion.identity);
                 // Names carry the indices; for example, "Floor 2,3" sits at x 12, z 18, y -3.
                 mazeCells[row, col].floor.name = "Floor " + row + "," + col;
 
@@ -104,14 +104,14 @@ public class MazeLoader : MonoBehaviour
                 {
                     // The east wall lies on the column-0 side, at z = col*6 - 3; later columns
                     // rely on the previous cell's west wall instead.
-                    mazeCells[row, col].eastWall = Instantiate(wallPrefab, new Vector3(row * size, 0, col * size - (size / 2)), Quaternion.identity) as GameObject;
+                    mazeCells[row, col].eastWall = Instantiate(wallPrefab, new Vector3(row * size, 0, col * size - (size / 2)), Quaternion.identity);
                     mazeCells[row, col].eastWall.name = "East Wall " + row + "," + col;
 
                     //Set building block object as parent for this wall
                     mazeCells[row, col].eastWall.transform.SetParent(buildingBlocks.transform, true);
                 }
                 //Instantiate west wall
-                mazeCells[row, col].westWall = Instantiate(wallPrefab, new Vector3(row * size, 0, col * size + (size / 2)), Quaternion.identity) as GameObject;
+                mazeCells[row, col].westWall = Instantiate(wallPrefab, new Vector3(row * size, 0, col * size + (size / 2)), Quaternion.identity);
                 // The west wall at z = col*6 + 3 is shared with column+1, so 16 columns give 17
                 // column-facing walls per row.
                 mazeCells[row, col].westWall.name = "West Wall " + row + "," + col;
@@ -124,7 +124,7 @@ public class MazeLoader : MonoBehaviour
                 {
                     // Row-facing walls are offset along x and turned 90 degrees about y; only row
                     // 0 gets a south wall, at x = -3.
-                    mazeCells[row, col].southWall = Instantiate(wallPrefab, new Vector3((row * size) - (size / 2), 0, col * size), Quaternion.identity) as GameObject;
+                    mazeCells[row, col].southWall = Instantiate(wallPrefab, new Vector3((row * size) - (size / 2), 0, col * size), Quaternion.identity);
                     mazeCells[row, col].southWall.name = "South Wall " + row + "," + col;
                     mazeCells[row, col].southWall.transform.Rotate(Vector3.up * 90f);
 
@@ -133,7 +133,7 @@ public class MazeLoader : MonoBehaviour
                 }
 
                 //Instantiate north wall
-                mazeCells[row, col].northWall = Instantiate(wallPrefab, new Vector3((row * size) + (size / 2), 0, col * size), Quaternion.identity) as GameObject;
+                mazeCells[row, col].northWall = Instantiate(wallPrefab, new Vector3((row * size) + (size / 2), 0, col * size), Quaternion.identity);
                 // The north wall at x = row*6 + 3 also serves as the south side of row+1.
                 mazeCells[row, col].northWall.name = "North Wall " + row + "," + col;
                 mazeCells[row, col].northWall.transform.Rotate(Vector3.up * 90f);
