@@ -51,7 +51,7 @@ public class GameManager : MonoBehaviour
 
 
         Destroy(mazeInstance.gameObject);
-        Destroy(mazeInstance.buildingBlocks.gameObject);
+        Destroy(mazeInstance.buildingBlocks);
         Begin();
     }
 
@@ -60,7 +60,7 @@ public class GameManager : MonoBehaviour
     {
         player.SetActive(true);
         player.transform.localPosition = new Vector3(0, -2.5f, 0);
-        player.gameObject.transform.position = defaultPos;
+        player.transform.position = defaultPos;
         GetComponent<CameraController>().SwitchCameras();
     }
 }

@@ -167,8 +167,6 @@ public class HuntAndKillAlgorithm : MazeAlgorithms
             // always resumes at the lowest open row and column.
             for (int col = 0; col < columns; col++)
             {
-                MazeCell cell = mazeCells[row, col];
-
                 //If advanced visuals are enabled, colors the background color of unvisited cells to red while searching
                 if (showAdvancedVisuals == true && delayActive)
                 {
